@@ -118,7 +118,7 @@ public class enemy_controller : MonoBehaviour
 
 	void enemy_Shoot ()
 	{
-		if (is_dead && gui_script.Mode != 0) {
+		if (is_dead || gui_script.Mode != 0) {
 			return;
 		}
 

@@ -324,6 +324,9 @@ public class enemy_spawner : MonoBehaviour
 						set_heli_pos_left();
 						instatiate_prf_heli = Instantiate (heli_prefab, start_heli_positions, Quaternion.identity)as GameObject;	
 					}			
+				} else {
+					heli_generated--;
+					return;
 				}
 			}else{
 			
@@ -364,12 +367,14 @@ public class enemy_spawner : MonoBehaviour
 
 		start_heli_positions = new Vector3(player.transform.position.x -60.1f, player.transform.position.y + 10, player.transform.position.z + 300);
 		is_left_heli = true;
+		is_right_heli = false;
 	}
 	
 	public void set_heli_pos_right(){
 		print("set_heli_pos_right");
 		start_heli_positions = new Vector3(player.transform.position.x + 60.2f, player.transform.position.y + 10, player.transform.position.z + 300);
 		is_right_heli = true;
+		is_left_heli = false;
 	}
 		
 	public void Rest_timer_enemy(){

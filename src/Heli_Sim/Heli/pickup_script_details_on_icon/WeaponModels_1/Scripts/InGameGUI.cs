@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class InGameGUI : MonoBehaviour
+{
+	public int Mode;
+	public int total_level_rockets;
+}
