@@ -4,7 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// One test a job of the enemy scripts, then the rules they rest on, each on the scene that the example builds, played through the stand-in's frame loop. They share its scene, so they run one at a time.
+// One test a job of the enemy scripts, then the rules they rest on, each on the scene that the example builds,
+// played through the stand-in's frame loop. They share its scene, so they run one at a time.
 public class JobTests
 {
 	enemy_spawner spawner;
