@@ -80,9 +80,9 @@ public static class Scene
 	public static void Report ()
 	{
 		var player = GameObject.FindGameObjectWithTag ("Player").transform.position;
-		var helis = GameObject.FindObjectsOfType (typeof(heli_controller)).Select (h => ((heli_controller)h).transform.position - player);
+		var helis = GameObject.FindObjectsOfType (typeof(heli_controller)).Select (h => ((heli_controller)h).transform.position - player).ToList ();
 		Debug.Log ($"{Time.time:F0} s: player z {player.z:F0}, soldiers {count ("enemy_soldier")}, trains {count ("train")}, "
-			+ $"helicopters {helis.Count ()} [{string.Join (" ", helis.Select (d => $"x{d.x:+0;-0} z{d.z:+0;-0}"))}], "
+			+ $"helicopters {helis.Count} [{string.Join (" ", helis.Select (d => $"x{d.x:+0;-0} z{d.z:+0;-0}"))}], "
 			+ $"bullets {count ("enemy_bullet")}, rockets {count ("enemy_rocket")}, flags {count ("flag")}, "
 			+ $"soldiers killed {GameManager.soldier_killed}, helicopters destroyed {GameManager.heli_destroyed}, "
 			+ $"level rockets {GameObject.FindGameObjectWithTag ("ingamegui").GetComponent<InGameGUI> ().total_level_rockets}");

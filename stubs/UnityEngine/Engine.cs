@@ -36,7 +36,7 @@ namespace UnityEngine
 			foreach (var job in jobs.ToList ())
 				if (jobs.Contains (job) && job.owner && job.due <= Time.time)
 					resume (job);
-			foreach (var g in dying.ToList ())
+			foreach (var g in dying)
 				remove (g);
 			dying.Clear ();
 			jobs.RemoveAll (j => !j.owner);
