@@ -122,7 +122,7 @@ public class enemy_controller : MonoBehaviour
 			return;
 		}
 
-		GameObject r = Instantiate (bullet_prefab, bullet_fire_pos.position, Quaternion.identity)as GameObject;
+		GameObject r = Instantiate (bullet_prefab, bullet_fire_pos.position, Quaternion.identity);
 		enemy_bullet_mover script = r.GetComponent<enemy_bullet_mover> ();
 		script.target = new Vector3 (player_pos.x + UnityEngine.Random.Range (4, 7), player_pos.y + UnityEngine.Random.Range (0, 3), player_pos.z);
 		bullet_count++;

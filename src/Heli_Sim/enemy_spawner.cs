@@ -183,10 +183,7 @@ public class enemy_spawner : MonoBehaviour
 					
 					
 				} else if (number_to_generate > 0) {
-					bool is_flag=false;
-					if(!is_flag){
-						obj = Instantiate (enemy_soldier_prefab, arrayOfTransforms [start_rand], Quaternion.identity)as GameObject;
-					}
+					obj = Instantiate (enemy_soldier_prefab, arrayOfTransforms [start_rand], Quaternion.identity);
 					obj.SendMessage("my_spawn_id",start_rand);
 					start_rand++;
 					number_to_generate--;
@@ -317,12 +314,12 @@ public class enemy_spawner : MonoBehaviour
 				if(heli_active_numbers < 2){
 					if (GameObject.Find("heli").GetComponent<heli_controller>().value == 0) {
 						set_heli_pos_right();
-						instatiate_prf_heli = Instantiate (heli_prefab, start_heli_positions, Quaternion.identity)as GameObject;	
+						instatiate_prf_heli = Instantiate (heli_prefab, start_heli_positions, Quaternion.identity);	
 						
 					}
 					else if (GameObject.Find("heli").GetComponent<heli_controller>().value == 1) {
 						set_heli_pos_left();
-						instatiate_prf_heli = Instantiate (heli_prefab, start_heli_positions, Quaternion.identity)as GameObject;	
+						instatiate_prf_heli = Instantiate (heli_prefab, start_heli_positions, Quaternion.identity);	
 					}			
 				} else {
 					heli_generated--;
@@ -330,7 +327,7 @@ public class enemy_spawner : MonoBehaviour
 				}
 			}else{
 			
-				instatiate_prf_heli = Instantiate (heli_prefab, start_heli_positions, Quaternion.identity)as GameObject;
+				instatiate_prf_heli = Instantiate (heli_prefab, start_heli_positions, Quaternion.identity);
 
 			}
 	     	instatiate_prf_heli.name = "heli";

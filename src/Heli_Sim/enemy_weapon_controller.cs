@@ -90,7 +90,7 @@ public class enemy_weapon_controller : MonoBehaviour
 			if (Time.time > next_fire_time + fire_rate) {
 				next_fire_time = Time.time;
 				
-				r = Instantiate (bullet_prefab, bullet_pos.position, Quaternion.identity)as GameObject;
+				r = Instantiate (bullet_prefab, bullet_pos.position, Quaternion.identity);
 				script = r.GetComponent<enemy_bullet_mover> ();
 				script.target = new Vector3 (player_pos.x + UnityEngine.Random.Range (0, 4), player_pos.y + UnityEngine.Random.Range (0, 4), player_pos.z);
 			}
@@ -99,7 +99,7 @@ public class enemy_weapon_controller : MonoBehaviour
 			if (Time.time > next_fire_time + fire_rate) {
 				next_fire_time = Time.time;
 				
-				r = Instantiate (bullet_prefab, bullet_pos.position, Quaternion.identity)as GameObject;
+				r = Instantiate (bullet_prefab, bullet_pos.position, Quaternion.identity);
 				script = r.GetComponent<enemy_bullet_mover> ();
 				script.target = new Vector3 (player_pos.x + UnityEngine.Random.Range (0, 4), player_pos.y + UnityEngine.Random.Range (0, 4), player_pos.z);
 				number_of_fire++;
@@ -110,7 +110,7 @@ public class enemy_weapon_controller : MonoBehaviour
 			if (Time.time > next_fire_time + fire_rate) {
 				next_fire_time = Time.time;
 				
-				r = Instantiate (rocket_prefab, bullet_pos.position, Quaternion.identity)as GameObject;
+				r = Instantiate (rocket_prefab, bullet_pos.position, Quaternion.identity);
 				script = r.GetComponent<enemy_bullet_mover> ();
 				script.target = new Vector3 (player_pos.x + UnityEngine.Random.Range (0, 4), player_pos.y + UnityEngine.Random.Range (0, 4), player_pos.z);
 				r.transform.LookAt (script.target);
