@@ -33,7 +33,7 @@ public class enemy_controller : MonoBehaviour
 	public Animator anim_animator;
 	bool isActive;
 	bool isDestroy;
-	Vector3 []arrayOfEnemy;
+	Vector3 []move_end_positions;
 	int total_num_of_enemy_pos;
 
 	int value_rand;
@@ -221,8 +221,8 @@ public class enemy_controller : MonoBehaviour
 	public void explode (Vector3 point)
 	{
 		if (!is_soldier_dead) {
-						float distane = Vector3.Distance (transform.position, point);
-						if (distane <= 15) {
+						float distance = Vector3.Distance (transform.position, point);
+						if (distance <= 15) {
 							health_value = health_value - 100;
 							
 							Instantiate (blood_prefab, blood_ins_pos.position, Quaternion.identity);
@@ -312,15 +312,15 @@ public class enemy_controller : MonoBehaviour
 	void set_enemy_generate_position()
 	{
 		transform.position = new Vector3 (UnityEngine.Random.Range (transform.position.x -2, transform.position.x+2), transform.position.y, transform.position.z);
-		Enemy_movetowords ();
+		Enemy_movetowards ();
 	}
 
-	void Enemy_movetowords()
+	void Enemy_movetowards()
 	{
 
 
 		value_rand= UnityEngine.Random.Range (0, total_num_of_enemy_pos);
-		target_point =arrayOfEnemy [value_rand];
+		target_point =move_end_positions [value_rand];
 		is_running = true;
 		anim_animator.SetBool ("Run", true);
 
@@ -340,11 +340,11 @@ public class enemy_controller : MonoBehaviour
 	}
 
 	public void set_enemy_move_end_position(){
-		arrayOfEnemy = new Vector3[total_num_of_enemy_pos];
+		move_end_positions = new Vector3[total_num_of_enemy_pos];
 
 						for(int i = 0; i < total_num_of_enemy_pos; i++){
 
-				arrayOfEnemy [i] = new Vector3 (UnityEngine.Random.Range (transform.position.x - 2.5f, transform.position.x + 2.5f), transform.position.y, UnityEngine.Random.Range (transform.position.z - 20, transform.position.z - 40));
+				move_end_positions [i] = new Vector3 (UnityEngine.Random.Range (transform.position.x - 2.5f, transform.position.x + 2.5f), transform.position.y, UnityEngine.Random.Range (transform.position.z - 20, transform.position.z - 40));
 						}
 	}
 }

@@ -33,7 +33,7 @@ public class enemy_spawner : MonoBehaviour
 	float timer_right_train;
 
 	public GameObject heli_prefab;
-	GameObject instatiate_prf_heli;
+	GameObject new_heli;
 	public int number_of_total_heli;
 	public Vector3 start_heli_positions;
 	int heli_generated;
@@ -314,12 +314,12 @@ public class enemy_spawner : MonoBehaviour
 				if(heli_active_numbers < 2){
 					if (GameObject.Find("heli").GetComponent<heli_controller>().value == 0) {
 						set_heli_pos_right();
-						instatiate_prf_heli = Instantiate (heli_prefab, start_heli_positions, Quaternion.identity);	
+						new_heli = Instantiate (heli_prefab, start_heli_positions, Quaternion.identity);	
 						
 					}
 					else if (GameObject.Find("heli").GetComponent<heli_controller>().value == 1) {
 						set_heli_pos_left();
-						instatiate_prf_heli = Instantiate (heli_prefab, start_heli_positions, Quaternion.identity);	
+						new_heli = Instantiate (heli_prefab, start_heli_positions, Quaternion.identity);	
 					}			
 				} else {
 					heli_generated--;
@@ -327,19 +327,19 @@ public class enemy_spawner : MonoBehaviour
 				}
 			}else{
 			
-				instatiate_prf_heli = Instantiate (heli_prefab, start_heli_positions, Quaternion.identity);
+				new_heli = Instantiate (heli_prefab, start_heli_positions, Quaternion.identity);
 
 			}
-	     	instatiate_prf_heli.name = "heli";
+	     	new_heli.name = "heli";
 			if (is_left_heli) {
-				instatiate_prf_heli.GetComponent<heli_controller> ().value = 0;
+				new_heli.GetComponent<heli_controller> ().value = 0;
 				is_left_heli=false;
 			}
 			
 			if (is_right_heli) {
 				is_right_heli = false;
-				instatiate_prf_heli.gameObject.transform.localScale=new Vector3(-1,instatiate_prf_heli.gameObject.transform.localScale.y,instatiate_prf_heli.gameObject.transform.localScale.z);
-				instatiate_prf_heli.GetComponent<heli_controller> ().value = 1;
+				new_heli.gameObject.transform.localScale=new Vector3(-1,new_heli.gameObject.transform.localScale.y,new_heli.gameObject.transform.localScale.z);
+				new_heli.GetComponent<heli_controller> ().value = 1;
 			}
 
 			print ("invoke heli after ");
