@@ -1,5 +1,5 @@
-// The start: does Unity's part for the enemy scripts. It builds the scene in code, as the editor and its
-// inspector would, and plays it through the UnityEngine stand-in's frame loop.
+// Does Unity's part for the enemy scripts: builds the scene in code, as the editor and its inspector would,
+// and plays it through the UnityEngine stand-in's frame loop.
 // Usage: dotnet run --project example -- [level] [seconds]
 using System.Linq;
 using UnityEngine;

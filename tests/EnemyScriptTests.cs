@@ -4,9 +4,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// One test a job of the enemy scripts, then the rules they rest on, each on the scene that the example builds,
-// played through the stand-in's frame loop. They share its scene, so they run one at a time.
-public class JobTests
+// What each enemy script does, then the rules it rests on, each on the scene that the example builds, played
+// through the stand-in's frame loop. The tests share its scene, so they run one at a time.
+public class EnemyScriptTests
 {
 	enemy_spawner spawner;
 	static Transform player => GameObject.FindGameObjectWithTag ("Player").transform;
