@@ -246,8 +246,6 @@ public class enemy_controller : MonoBehaviour
 									Destroy (gameObject, 4);
 							}
 					
-						} else {
-					
 						}
 				}
 	}
